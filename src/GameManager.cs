@@ -108,7 +108,7 @@ public class GameManager : MonoBehaviour
             textTimeLeft.text = string.Format("{0:00}:{1:00}", displayMinutes, displaySeconds);
             updateTextScore(score);
 
-            if (this.isInternetAvailable == true && this.killCnt / adManager.getAdPerKill() == this.adCount)
+            if (this.isInternetAvailable == true && this.killCnt / adManager.getAdPerKill() >= this.adCount)
             {
               
                 adManager.showAds();
@@ -225,6 +225,10 @@ public class GameManager : MonoBehaviour
 
     public void switchPlayer(String type)
     {
+        if (GameObject.FindGameObjectWithTag(type) == null)
+        {
+            return;
+        }
         playerObj.tag = currentPlayerType;
 
         if (currentPlayerType == "Dino1")

@@ -452,7 +452,7 @@ public class MoreGamesController : MonoBehaviour {
 		for (int i = 0; i < linkInfoList.Count; i++) {
 			string path = Application.persistentDataPath + "/" + linkInfoList [i].getName () + ".png";
 			if (Application.platform != RuntimePlatform.OSXEditor) {
-				path = Application.dataPath + "/" + linkInfoList [i].getName () + ".png";
+				path = Application.persistentDataPath + "/" + linkInfoList [i].getName () + ".png";
 			}
 			else
 			{
