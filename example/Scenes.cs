@@ -72,7 +72,7 @@ public static class Scenes
 
         var adManager = make("AdManager").AddComponent<AdManager>();
         webView.adManager = adManager;
-        foreach (string id in new[] { "androidGameIdUnity", "androidIdVungle", "androidZoneIdAdcolony", "androidAppIdAdcolony", "androidInterstitialId", "iOSInterstitialId", "androidBannerId", "iOSBannerId" })
+        foreach (string id in new[] { "androidGameIdUnity", "androidIdVungle", "androidZoneIdAdcolony", "androidAppIdAdcolony", "androidInterstitialId", "iOSInterstitialId", "androidAdmobRewardedVideoId", "androidBannerId", "iOSBannerId" })
         {
             serialize(adManager, id, "test-" + id);
         }
@@ -150,10 +150,14 @@ public static class Scenes
     }
 
     /// <summary>
-    /// Sets a field as the editor's inspector does, private SerializeField ones among them.
+    /// Sets a field as the editor's inspector does: public ones and private SerializeField ones.
     /// </summary>
     static void serialize(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (info.IsPublic || info.IsDefined(typeof(SerializeField)))
+        {
+            info.SetValue(target, value);
+        }
     }
 }

@@ -49,12 +49,14 @@ public class AdManager : MonoBehaviour {
     private string androidBannerId;
     [SerializeField]
     private string iOSBannerId;
+    [SerializeField]
     private string androidAdmobRewardedVideoId;
     private string iOSAdmobRewardedVideoId;
 
     private RewardBasedVideoAd rewardBasedVideo;
     private InterstitialAd interstitial;
     private BannerView bannerView;
+    private bool isBannerTop;
 
     private int showAdPerKill = 10;
 
@@ -274,6 +276,8 @@ public class AdManager : MonoBehaviour {
         string gameId = null;
 #if UNITY_ANDROID
         gameId = androidGameIdUnity;
+#elif UNITY_IOS
+        gameId = iosGameIdUnity;
 #endif
 
         if (string.IsNullOrEmpty(gameId))
@@ -379,6 +383,10 @@ public class AdManager : MonoBehaviour {
         appID = androidAppIdAdcolony;
         gameVersion = "version:1.0.1,store:google";
         zoneID = androidZoneIdAdcolony;
+#elif UNITY_IOS
+        appID = iosAppIdAdcolony;
+        gameVersion = "version:1.0.1,store:apple";
+        zoneID = iosZoneIdAdcolony;
 #endif
         AdColony.Configure(
           gameVersion,
@@ -392,6 +400,8 @@ public class AdManager : MonoBehaviour {
 
 #if UNITY_ANDROID
         zoneID = androidZoneIdAdcolony;
+#elif UNITY_IOS
+        zoneID = iosZoneIdAdcolony;
 #endif
         if (AdColony.IsVideoAvailable(zoneID))
         {
@@ -410,6 +420,8 @@ public class AdManager : MonoBehaviour {
 
 #if UNITY_ANDROID
         zoneID = androidZoneIdAdcolony;
+#elif UNITY_IOS
+        zoneID = iosZoneIdAdcolony;
 #endif
         if (AdColony.IsVideoAvailable(zoneID))
         {
@@ -432,6 +444,8 @@ public class AdManager : MonoBehaviour {
         string adUnitId = null;
 #if UNITY_ANDROID
         adUnitId = androidAdmobRewardedVideoId;
+#elif UNITY_IOS
+        adUnitId = iOSAdmobRewardedVideoId;
 #endif
         rewardBasedVideo = RewardBasedVideoAd.Instance;
 
@@ -454,6 +468,9 @@ public class AdManager : MonoBehaviour {
     {
         AdRequest request = new AdRequest.Builder().Build();
         string adUnitId = androidAdmobRewardedVideoId;
+#if UNITY_IOS
+        adUnitId = iOSAdmobRewardedVideoId;
+#endif
         rewardBasedVideo.LoadAd(request, adUnitId);
     }
 
@@ -461,6 +478,9 @@ public class AdManager : MonoBehaviour {
     {
         AdRequest request = new AdRequest.Builder().Build();
         string adUnitId = androidAdmobRewardedVideoId;
+#if UNITY_IOS
+        adUnitId = iOSAdmobRewardedVideoId;
+#endif
         rewardBasedVideo.LoadAd(request, adUnitId);
     }
 
@@ -482,7 +502,10 @@ public class AdManager : MonoBehaviour {
         string adUnitId = null;
 #if UNITY_ANDROID
         adUnitId = androidBannerId;
+#elif UNITY_IOS
+        adUnitId = iOSBannerId;
 #endif
+        isBannerTop = isTop;
 
         // Create a smart banner at the top or the bottom right of the screen.
         if (isTop)
@@ -510,7 +533,8 @@ public class AdManager : MonoBehaviour {
 
     public void HandleOnAdFailedToLoadBanner(object sender, AdFailedToLoadEventArgs args)
     {
-        RequestBanner(false);
+        bannerView.Destroy();
+        RequestBanner(isBannerTop);
     }
 
     public void setBannerViewInvisible(bool val)
@@ -533,6 +557,9 @@ public class AdManager : MonoBehaviour {
     public void RequestInterstitial()
     {
         string adUnitId = androidInterstitialId;
+#if UNITY_IOS
+        adUnitId = iOSInterstitialId;
+#endif
         // Initialize an InterstitialAd.
         interstitial = new InterstitialAd(adUnitId);
         // Create an empty ad request.
@@ -560,6 +587,7 @@ public class AdManager : MonoBehaviour {
     public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         MonoBehaviour.print("Interstitial Failed to load: " + args.Message);
+        interstitial.Destroy();
         RequestInterstitial();
     }
 

@@ -91,7 +91,7 @@ public class DBHelper : MonoBehaviour
 
         if (reader != null) reader.Close();
         reader = null;
-        dbcmd.Dispose();
+        if (dbcmd != null) dbcmd.Dispose();
         dbcmd = null;
         dbcon.Close();
         dbcon = null;

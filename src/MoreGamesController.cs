@@ -141,7 +141,7 @@ public class MoreGamesController : MonoBehaviour {
 					string name = jsonObject ["list"] [i] ["name"].ToString ();
 					string url = jsonObject ["list"] [i] ["url"].ToString ();
 					string iconUrl = string.Empty;
-					if (jsonObject ["list"] [i] ["icon_url"] != null) {
+					if (jsonObject ["list"] [i].ContainsKey ("icon_url") && jsonObject ["list"] [i] ["icon_url"] != null) {
 						iconUrl = jsonObject ["list"] [i] ["icon_url"].ToString ();
 					}
 					if (appName != name) {
@@ -188,9 +188,9 @@ public class MoreGamesController : MonoBehaviour {
 					}
 
 					dbHelper.closeDB ();
-					saveToDb = true;
-					loadComplete = true;
 				}
+				saveToDb = true;
+				loadComplete = true;
 			}
 		}
 		if (isMain)

@@ -128,6 +128,7 @@ public class WebDBHelper : MonoBehaviour {
 	{
 		isDownLoading = true;
 		downloadList = list;
+		downloadedCnt = 0;
 		this.downloadCnt = list.Count;
 	}
 
@@ -138,8 +139,8 @@ public class WebDBHelper : MonoBehaviour {
 
 		if (www.error == null) {
 			Debug.Log ("Image Save");
-			int width = 215;
-			int height = 149;
+			int width = www.texture.width;
+			int height = www.texture.height;
 			Texture2D texture = new Texture2D (width, height, TextureFormat.RGB565, false);
 			texture.SetPixels (0, 0, width, height, www.texture.GetPixels ());
 			texture.Apply ();

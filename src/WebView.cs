@@ -46,7 +46,7 @@ public class WebView : MonoBehaviour {
 
 	public void closeWebView()
 	{
-		Destroy (webViewObject);
+		Destroy (webViewObject.gameObject);
 		btnClose.gameObject.SetActive (false);
 		panel.SetActive (false);
 		privacyPolicy.gameObject.SetActive (true);

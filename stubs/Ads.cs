@@ -1,8 +1,8 @@
 /*
  * Stand-ins for the ad networks' SDKs (GoogleMobileAds.Api, UnityEngine.Advertisements,
  * TapjoyUnity, Vungle, AdColony), with only the members that AdManager calls. No ad network is
- * reached: a request or initialisation always loads, raising the loaded events and never the
- * failure ones, and showing an ad prints one line naming the network and what was shown.
+ * reached: a request or initialisation always loads (a rewarded video only with an ad unit id),
+ * raising the loaded events and never the failure ones, and showing an ad prints one line naming the network and what was shown.
  * Nothing connects Tapjoy, so it stays unconnected.
  */
 using System;
@@ -53,7 +53,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public void LoadAd(AdRequest request, string adUnitId) => loaded = true;
+        public void LoadAd(AdRequest request, string adUnitId) => loaded = !string.IsNullOrEmpty(adUnitId);
         public bool IsLoaded() => loaded;
         public void Show() => Console.WriteLine("[ad] AdMob rewarded video");
     }

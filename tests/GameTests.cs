@@ -43,6 +43,7 @@ public class GameTests : GameTest
     public void Ads_follow_the_downloaded_sequence_every_killCnt_kills_elsewhere()
     {
         play(true, RuntimePlatform.IPhonePlayer);
+        Assert.True(Object.FindObjectOfType<AdManager>().isRewardedVideoReady());
         kill(1);
         Assert.False(printed("[ad] Vungle video"));
         kill(3);

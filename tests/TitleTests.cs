@@ -53,6 +53,8 @@ public class TitleTests : GameTest
         wait(1f);
         var db = find("MoreGames").GetComponent<DBHelper>();
         db.connectDB();
+        db.closeDB();
+        db.connectDB();
         Assert.Equal(new[] { "RaptorRun", "TrexTrail", "FossilDig" }, db.getLinkList().Select(l => l.getName()));
         db.closeDB();
         Assert.True(File.Exists(Path.Combine(data, "RaptorRun.png")));
@@ -76,12 +78,16 @@ public class TitleTests : GameTest
     }
 
     [Fact]
-    public void More_games_is_hidden_offline()
+    public void More_games_is_hidden_offline_or_without_other_games()
     {
         start(false);
         wait(1f);
         Assert.Null(find("MoreGames"));
         Assert.NotNull(find("btnPlay"));
+        start();
+        find("MoreGames").GetComponent<WebDBHelper>().androidUrl = url + "paid/" + Scenes.appName;
+        wait(1f);
+        Assert.Null(find("MoreGames"));
     }
 
     [Fact]
@@ -138,7 +144,7 @@ public class TitleTests : GameTest
         Assert.Null(find("panel"));
         Assert.Null(find("btnClose"));
         Assert.NotNull(find("privacyPolicy"));
-        Assert.Null(find("WebViewObject").GetComponent<WebViewObject>());
+        Assert.Null(find("WebViewObject"));
     }
 
     [Fact]
