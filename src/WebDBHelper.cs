@@ -139,10 +139,11 @@ public class WebDBHelper : MonoBehaviour {
 
 		if (www.error == null) {
 			Debug.Log ("Image Save");
-			int width = www.texture.width;
-			int height = www.texture.height;
+			Texture2D icon = www.texture;
+			int width = icon.width;
+			int height = icon.height;
 			Texture2D texture = new Texture2D (width, height, TextureFormat.RGB565, false);
-			texture.SetPixels (0, 0, width, height, www.texture.GetPixels ());
+			texture.SetPixels (0, 0, width, height, icon.GetPixels ());
 			texture.Apply ();
 
 			byte[] bytes = texture.EncodeToPNG ();

@@ -2,7 +2,8 @@
  * Stand-ins for the ad networks' SDKs (GoogleMobileAds.Api, UnityEngine.Advertisements,
  * TapjoyUnity, Vungle, AdColony), with only the members that AdManager calls. No ad network is
  * reached: a request or initialisation always loads (a rewarded video only with an ad unit id),
- * raising the loaded events and never the failure ones, and showing an ad prints one line naming the network and what was shown.
+ * raising the loaded events and never the failure ones, and showing an ad prints one line naming
+ * the network and what was shown.
  * Nothing connects Tapjoy, so it stays unconnected.
  */
 using System;
