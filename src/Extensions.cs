@@ -3,13 +3,13 @@ using UnityEngine.UI;
 
 public static class Extensions
 {
-    public static void setTransparency(this Image p_image, float p_transparency)
+    public static void setTransparency(this Image image, float transparency)
      {
-         if (p_image != null)
+         if (image != null)
          {
-             UnityEngine.Color __alpha = p_image.color;
-             __alpha.a = p_transparency;
-             p_image.color = __alpha;
+             UnityEngine.Color color = image.color;
+             color.a = transparency;
+             image.color = color;
          }
      }
     
