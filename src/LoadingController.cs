@@ -48,8 +48,8 @@ public class LoadingController : MonoBehaviour
     public void setLoading()
     {
         Image img_loading = imgLoading.gameObject.GetComponent<Image>();
-        float width = Camera.main.orthographicSize * 2.0f; // Camera height Unit
-        float height = width / Screen.height * Screen.width; // Camera width Unit
-        imgLoading.localScale = new Vector3((float)(height / img_loading.sprite.bounds.size.x), (float)(width / img_loading.sprite.bounds.size.y), 1.0f);
+        float cameraHeight = Camera.main.orthographicSize * 2.0f; // Camera height Unit
+        float cameraWidth = cameraHeight / Screen.height * Screen.width; // Camera width Unit
+        imgLoading.localScale = new Vector3(cameraWidth / img_loading.sprite.bounds.size.x, cameraHeight / img_loading.sprite.bounds.size.y, 1.0f);
     }
 }
