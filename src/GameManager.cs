@@ -259,13 +259,11 @@ public class GameManager : MonoBehaviour
 
     public void setPlayer(String playerTag, String type)
     {
-        bool isPlayer = true;
-        GameObject player2 = null;
-        player2 = GameObject.FindGameObjectWithTag(playerTag); // 현재 player찾기
+        GameObject newPlayerObj = GameObject.FindGameObjectWithTag(playerTag); // 현재 player찾기
 
-        if (player2 != null)
+        if (newPlayerObj != null)
         {
-            playerObj = player2;
+            playerObj = newPlayerObj;
             playerObj.tag = "Player"; // player로 변경
             player = playerObj.transform;
             currentPlayerType = type;
