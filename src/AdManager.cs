@@ -14,7 +14,7 @@ public class AdManager : MonoBehaviour {
     
     private InternetChecker internetChecker;
 
-    private TJPlacement p;
+    private TJPlacement videoPlacement;
 
     private bool startTapJoy = false;
 
@@ -259,7 +259,7 @@ public class AdManager : MonoBehaviour {
 
     public void setTapJoy()
     {
-        p = TJPlacement.CreatePlacement("play_video");
+        videoPlacement = TJPlacement.CreatePlacement("play_video");
         TJPlacement.OnRequestSuccess += PlacementRequestSuccess;
         TJPlacement.OnRequestFailure += PlacementRequestFailure;
         TJPlacement.OnContentShow += PlacementContentShow;
@@ -337,7 +337,7 @@ public class AdManager : MonoBehaviour {
 
     public bool isTapJoyContentsReady()
     {
-        if (p.IsContentReady())
+        if (videoPlacement.IsContentReady())
         {
             return true;
         }
@@ -349,17 +349,17 @@ public class AdManager : MonoBehaviour {
 
     public void showTapJoy()
     {
-        p.ShowContent();
+        videoPlacement.ShowContent();
     }
 
     public void PlacementRequestSuccess(TJPlacement placement)
     {
-        p.RequestContent();
+        videoPlacement.RequestContent();
     }
 
     public void PlacementRequestFailure(TJPlacement placement, string error)
     {
-        p = TJPlacement.CreatePlacement("play_video");
+        videoPlacement = TJPlacement.CreatePlacement("play_video");
     }
 
     public void PlacementContentShow(TJPlacement placement)
@@ -368,7 +368,7 @@ public class AdManager : MonoBehaviour {
 
     public void PlacementContentDismiss(TJPlacement placement)
     {
-        p.RequestContent();
+        videoPlacement.RequestContent();
     }
 
     public void setAdColony()
