@@ -49,10 +49,10 @@ public class DBHelper : MonoBehaviour
                 if (Application.platform == RuntimePlatform.Android)
                 {
                     //원본 파일을 읽기 위해 WWW 클래스를 이용합니다.
-                    WWW reader = new WWW(originPath);
-                    while (!reader.isDone ) { }
+                    WWW www = new WWW(originPath);
+                    while (!www.isDone ) { }
                     //읽어온 파일 바이트를 복사해줍니다.
-                    File.WriteAllBytes(filepath, reader.bytes);
+                    File.WriteAllBytes(filepath, www.bytes);
                 }
                 else
                 {
