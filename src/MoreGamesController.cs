@@ -154,7 +154,7 @@ public class MoreGamesController : MonoBehaviour {
 				}
 				this.downloadedCnt = linkList.Count;
 				if (linkList.Count != 0) {
-					string strpath = dbHelper.connectDB ();
+					dbHelper.connectDB ();
 					dbHelper.deleteRows ("LinkList");
 					int rowCnt = dbHelper.rowCheck ();
 					if (rowCnt > 0) {
@@ -270,19 +270,19 @@ public class MoreGamesController : MonoBehaviour {
 		paidUrl = url;
 	}
 
-	private void setActiveMoreGames(bool bol)
+	private void setActiveMoreGames(bool active)
 	{
-		parent.gameObject.SetActive (bol);
+		parent.gameObject.SetActive (active);
 	}
-	private void setActiveMoreGamesImages(bool bol)
+	private void setActiveMoreGamesImages(bool active)
 	{
-		parent.Find("Image").gameObject.SetActive(bol);
-		btnLeft.gameObject.SetActive (bol);
-		btnRight.gameObject.SetActive (bol);
+		parent.Find("Image").gameObject.SetActive(active);
+		btnLeft.gameObject.SetActive (active);
+		btnRight.gameObject.SetActive (active);
 	}
-	private void setActiveBtnAdFree(bool bol)
+	private void setActiveBtnAdFree(bool active)
 	{
-		btnAdFree.gameObject.SetActive (bol);
+		btnAdFree.gameObject.SetActive (active);
 	}
 
 	public void OnClickedAdFree()
@@ -292,9 +292,7 @@ public class MoreGamesController : MonoBehaviour {
 
 	private void getScreenRatio()
 	{
-		float screenWidth = Screen.width;
-
-		ratioWidth = screenWidth/1280f;
+		ratioWidth = Screen.width/1280f;
 		ratioHeight = Screen.height/720f;
 
 	}
@@ -311,11 +309,11 @@ public class MoreGamesController : MonoBehaviour {
 		initPoint= container.position.x;
 
 		for (int i = 0; i < linkListDB.Count; i++) {
-			GameObject listItemObj = Instantiate(listItem) as GameObject;
+			GameObject listItemObj = Instantiate(listItem);
 			listItemObj.transform.GetComponent<BtnGameLinkController> ().setLinkInfo (linkListDB[i]);
 			Sprite spr = LoadPNG(linkListDB[i].getName());
 			if (spr != null) {
-				listItemObj.transform.GetComponent<Image> ().sprite = LoadPNG (linkListDB [i].getName());
+				listItemObj.transform.GetComponent<Image> ().sprite = spr;
 			}
 			listItemObj.transform.SetParent(container, false);
 			itemWidth = listItemObj.transform.GetComponent<RectTransform> ().rect.width * ratioWidth;
